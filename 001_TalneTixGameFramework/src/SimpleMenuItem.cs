@@ -70,7 +70,7 @@ namespace TalneTix.GameFramework
                 return new Vector2(0.5f, this.m_Text.Size);
             }
         }
-        public SimpleMenuItem(Menu parent, string label, System.Action onClick) : base(parent)
+        public SimpleMenuItem(Menu parent, string label, System.Action onClick = null) : base(parent)
         {
             this.AddComponent(new UpdateableComponent(new UpdateableComponent.UpdateHandler(this.Update)));
             this.m_Text = new TextComponent();

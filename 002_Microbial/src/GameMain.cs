@@ -132,13 +132,13 @@ namespace Microbial
 
             // Sound cues and materials are attached to the root so any object can find them
             // through Nearest; playfields and walls look up MaterialSetComponent this way.
-            RootGameObject.AddComponent(new SoundBankComponent(RootGameObject, "Content\\Audio\\AudioCues.xml"));
+            RootGameObject.AddComponent(new SoundBankComponent(RootGameObject, "Content/Audio/AudioCues.xml"));
 
             #endregion
 
             #region Materials
 
-            RootGameObject.AddComponent(new MaterialSetComponent(RootGameObject, "Content\\Materials\\Materials.xml"));
+            RootGameObject.AddComponent(new MaterialSetComponent(RootGameObject, "Content/Materials/Materials.xml"));
 
             #endregion
 

@@ -103,12 +103,12 @@ namespace Microbial
         }
 
         /// <summary>
-        /// Builds the path with backslashes, so it only forms a valid path on Windows.
+        /// Builds the path under the user's documents folder (the home folder on Linux).
         /// </summary>
         private string GetSavePath()
         {
             string documentsDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            documentsDirectory += @"\SavedGames\Microbial\Microbial\Player1\" + SAVE_FILE;
+            documentsDirectory = Path.Combine(documentsDirectory, "SavedGames", "Microbial", "Microbial", "Player1", SAVE_FILE);
 
             return documentsDirectory;
         }

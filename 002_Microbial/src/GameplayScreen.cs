@@ -81,7 +81,7 @@ namespace Microbial
             m_3dSceneRoot.AddComponent(m_Lighting.Directional);
             m_3dSceneRoot.AddComponent(m_Lighting.Points[0]);
             m_3dSceneRoot.AddComponent(m_Lighting.Points[1]);
-            Game.RenderManager.HdrPostProcess.LoadSettingsFromFile("Content\\Materials\\HdrSettings.xml");
+            Game.RenderManager.HdrPostProcess.LoadSettingsFromFile("Content/Materials/HdrSettings.xml");
             if (levelNumber >= 28 && levelNumber <= 39)
             {
                 m_Lighting.Ambient.Color = new Vector4(1.1f, 1.1f, 1.1f, 1.0f);
@@ -260,8 +260,8 @@ namespace Microbial
 
                 this.Nearest<MaterialSetComponent>().Reload();
                 this.Nearest<ParticleBankComponent>().Reload();
-                LightSettingsLoader.Load("Content\\Materials\\Lighting.xml", Game.RenderManager.Lights);
-                Game.RenderManager.HdrPostProcess.LoadSettingsFromFile("Content\\Materials\\HdrSettings.xml");
+                LightSettingsLoader.Load("Content/Materials/Lighting.xml", Game.RenderManager.Lights);
+                Game.RenderManager.HdrPostProcess.LoadSettingsFromFile("Content/Materials/HdrSettings.xml");
 
                 if (inputContext.IsSinglePress(Keys.F5))
                 {
@@ -314,10 +314,10 @@ namespace Microbial
         {
             this.Nearest<LevelManagerComponent>().UpdateLevelFiles();
 
-            System.IO.File.Copy("..\\..\\..\\..\\Content\\Materials\\Materials.xml", "Content\\Materials\\Materials.xml", true);
-            System.IO.File.Copy("..\\..\\..\\..\\Content\\Materials\\HdrSettings.xml", "Content\\Materials\\HdrSettings.xml", true);
-            System.IO.File.Copy("..\\..\\..\\..\\Content\\Materials\\Lighting.xml", "Content\\Materials\\Lighting.xml", true);
-            System.IO.File.Copy("..\\..\\..\\..\\Content\\Materials\\ParticleSystems.xml", "Content\\Materials\\ParticleSystems.xml", true);
+            System.IO.File.Copy("../../../Content/Materials/Materials.xml", "Content/Materials/Materials.xml", true);
+            System.IO.File.Copy("../../../Content/Materials/HdrSettings.xml", "Content/Materials/HdrSettings.xml", true);
+            System.IO.File.Copy("../../../Content/Materials/Lighting.xml", "Content/Materials/Lighting.xml", true);
+            System.IO.File.Copy("../../../Content/Materials/ParticleSystems.xml", "Content/Materials/ParticleSystems.xml", true);
         }
     }
 }

@@ -12,10 +12,11 @@ namespace Microbial
 
         public LevelManagerComponent()
         {
-            // Directory.GetFiles gives no guaranteed order, so level index to file mapping relies
-            // on the file system's ordering.
-            string[] levelFiles = Directory.GetFiles("Content\\Levels\\", "*.xml");
+            // Directory.GetFiles gives no guaranteed order, so the paths are sorted by name to map
+            // level index to file.
+            string[] levelFiles = Directory.GetFiles("Content/Levels/", "*.xml");
             LevelPaths = new List<string>(levelFiles);
+            LevelPaths.Sort(System.StringComparer.Ordinal);
 
             // Titles are matched to levels by index; a level index past 39 has no title.
             LevelTitles = new string[]
@@ -64,19 +65,19 @@ namespace Microbial
         }
 
         /// <summary>
-        /// Copies level XML files from an absolute source folder into the relative Content\Levels
-        /// folder, overwriting existing files. It throws if the source folder does not exist.
+        /// Copies level XML files from the project's source Content/Levels folder (relative to the
+        /// output folder) into the relative Content/Levels folder, overwriting existing files.
         /// </summary>
         public void UpdateLevelFiles()
         {
             string[] files = Directory.GetFiles(
-                @"C:\Users\DevUser\Documents\Visual Studio 2010\Projects\XNA\Microbial\Microbial\Content\Levels",
+                "../../../Content/Levels",
                 "*.xml");
 
             foreach (string file in files)
             {
                 string filename = Path.GetFileName(file);
-                File.Copy(file, "Content\\Levels\\" + filename, true);
+                File.Copy(file, "Content/Levels/" + filename, true);
             }
         }
     }

@@ -87,7 +87,7 @@ namespace Microbial {
 			AddComponent(m_Lighting.Points[0]);
 			AddComponent(m_Lighting.Points[1]);
 
-			Game.RenderManager.HdrPostProcess.LoadSettingsFromFile("Content\\Materials\\HdrSettings.xml");
+			Game.RenderManager.HdrPostProcess.LoadSettingsFromFile("Content/Materials/HdrSettings.xml");
 			
 			// The backdrop reuses the gameplay playfield; an empty settings string parses to the
 			// name only with no flags.

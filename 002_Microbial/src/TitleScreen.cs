@@ -94,7 +94,7 @@ namespace Microbial
 
             // Load appropriate Hdr settings.
             Game.RenderManager.HdrPostProcess.LoadSettingsFromFile( 
-                "Content\\Materials\\HdrSettings.xml" );
+                "Content/Materials/HdrSettings.xml" );
 
             // The playfield is only the animated background behind the title; it gets the identity
             // placement at the origin.

@@ -1,0 +1,10 @@
+namespace TalneTix.GameFramework
+{
+    public enum ScreenTransitionState
+    {
+        TransitioningOn,
+        On,
+        TransitioningOff,
+        Off
+    }
+}
