@@ -79,7 +79,7 @@ namespace TalneTix.GameFramework
             m_Text.IsShadowed = true;
             m_Text.Position = new Vector2( 0.5f, 0.35f );
             m_Text.TextBuilder.Append( message );
-            m_Text.WrapText( 40 );
+            m_Text.WrapText( 30 );
             AddComponent( m_Text );
 
             m_ButtonText = new ButtonText( this );
