@@ -41,6 +41,8 @@ namespace BEPUphysics.Collidables
         public BroadPhaseEntry BroadPhaseEntry { get { return this; } }
 
         internal virtual bool IsDynamic { get { return false; } }
+
+        internal abstract bool IsInSpace { get; }
     }
 
     /// <summary>
@@ -60,6 +62,8 @@ namespace BEPUphysics.Collidables
             }
             m_Mesh = new TriangleMesh( points, indices, true );
         }
+
+        internal override bool IsInSpace { get { return Body != null; } }
 
         internal void AddTo( World world )
         {
@@ -90,6 +94,8 @@ namespace BEPUphysics.Collidables.MobileCollidables
         public ContactEventManager<EntityCollidable> Events { get; } = new ContactEventManager<EntityCollidable>();
 
         internal override bool IsDynamic { get { return Entity.IsDynamic; } }
+
+        internal override bool IsInSpace { get { return Entity.Body != null; } }
     }
 }
 

@@ -59,7 +59,7 @@ namespace BEPUphysics
             switch ( spaceObject )
             {
                 case Entity entity: entity.RemoveFrom( World ); m_Entities.Remove( entity ); break;
-                case StaticMesh mesh: World.Remove( mesh.Body ); break;
+                case StaticMesh mesh: World.Remove( mesh.Body ); mesh.Body = null; break;
                 case PlaneSliderJoint joint: joint.RemoveFrom( World ); break;
             }
         }
@@ -142,8 +142,19 @@ namespace BEPUphysics
 
             foreach ( var entry in started )
             {
-                ( entry.Key.Item1 as EntityCollidable )?.Events.Raise( (EntityCollidable)entry.Key.Item1, entry.Key.Item2, entry.Value );
-                ( entry.Key.Item2 as EntityCollidable )?.Events.Raise( (EntityCollidable)entry.Key.Item2, entry.Key.Item1, entry.Value );
+                Raise( entry.Key.Item1, entry.Key.Item2, entry.Value );
+                Raise( entry.Key.Item2, entry.Key.Item1, entry.Value );
+            }
+        }
+
+        /// <summary>
+        /// A handler may have taken either side out of the space; its pairs are gone then, as in BEPU.
+        /// </summary>
+        private static void Raise( Collidable sender, Collidable other, CollidablePairHandler pair )
+        {
+            if ( sender is EntityCollidable entityCollidable && sender.IsInSpace && other.IsInSpace )
+            {
+                entityCollidable.Events.Raise( entityCollidable, other, pair );
             }
         }
 
