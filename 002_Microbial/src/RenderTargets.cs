@@ -14,14 +14,15 @@ namespace Microbial
         public static void Initialize(GraphicsDevice graphics)
         {
             // HiDef gets an HDR-capable target with 4x multisampling; Reach gets a plain colour
-            // target with no multisampling.
+            // target with no multisampling (count 0: MonoGame GL draws a count of 1 into a
+            // renderbuffer that it never resolves into the texture).
             if (graphics.GraphicsProfile == GraphicsProfile.HiDef)
             {
                 Scene3d = new RenderTarget2D(graphics, graphics.PresentationParameters.BackBufferWidth, graphics.PresentationParameters.BackBufferHeight, false, SurfaceFormat.HdrBlendable, DepthFormat.Depth24, 4, RenderTargetUsage.DiscardContents);
             }
             else
             {
-                Scene3d = new RenderTarget2D(graphics, graphics.PresentationParameters.BackBufferWidth, graphics.PresentationParameters.BackBufferHeight, false, SurfaceFormat.Color, DepthFormat.Depth24, 1, RenderTargetUsage.DiscardContents);
+                Scene3d = new RenderTarget2D(graphics, graphics.PresentationParameters.BackBufferWidth, graphics.PresentationParameters.BackBufferHeight, false, SurfaceFormat.Color, DepthFormat.Depth24, 0, RenderTargetUsage.DiscardContents);
             }
             // The temporary targets share the back buffer size and need no depth buffer.
             SceneTemp = new RenderTarget2D(graphics, graphics.PresentationParameters.BackBufferWidth, graphics.PresentationParameters.BackBufferHeight, false, SurfaceFormat.Color, DepthFormat.None, 1, RenderTargetUsage.DiscardContents);
