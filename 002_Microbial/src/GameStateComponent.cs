@@ -103,11 +103,12 @@ namespace Microbial
         }
 
         /// <summary>
-        /// Builds the path under the user's documents folder (the home folder on Linux).
+        /// Builds the path under the user's documents folder (the home folder on Linux, where
+        /// Personal is ~/Documents, or "" while that folder is missing).
         /// </summary>
         private string GetSavePath()
         {
-            string documentsDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            string documentsDirectory = Environment.GetFolderPath(OperatingSystem.IsWindows() ? Environment.SpecialFolder.Personal : Environment.SpecialFolder.UserProfile);
             documentsDirectory = Path.Combine(documentsDirectory, "SavedGames", "Microbial", "Microbial", "Player1", SAVE_FILE);
 
             return documentsDirectory;

@@ -73,6 +73,33 @@ namespace Microbial.Tests
         /// <summary>The popup on top, or null.</summary>
         public GameObject TopPopup => Screens.Popups.Children.LastOrDefault( );
 
+        /// <summary>Every text drawn now (shown and not faded out), joined by '|', line breaks as spaces.</summary>
+        public string Shown => string.Join( "|", Game.Locator.GetComponents( typeof( TextComponent ) )
+            .Cast<TextComponent>( ).Where( t => t.Alpha > 0 ).Select( t => t.TextBuilder.ToString( ).Replace( '\n', ' ' ) ) );
+
+        /// <summary>The parts named name in the level on top.</summary>
+        public List<GameObject> Parts( string name ) =>
+            TopScreen.Children.First( c => c.Name == "3dSceneRoot" ).Children.Where( c => c.Name == name ).ToList( );
+
+        /// <summary>True once the game asked the platform to quit.</summary>
+        public bool Exited
+        {
+            get
+            {
+                object platform = typeof( Microsoft.Xna.Framework.Game ).GetField( "Platform", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( Game );
+                return (int)platform.GetType( ).GetField( "_isExiting", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( platform ) > 0;
+            }
+        }
+
+        /// <summary>Skips the logo and waits for the title's main menu.</summary>
+        public TitleScreen ToMainMenu( )
+        {
+            Press( Keys.Enter, 0 );
+            TitleScreen title = WaitForScreen<TitleScreen>( );
+            Frames( 20 );
+            return title;
+        }
+
         public void Frames( int count )
         {
             for( int i = 0; i < count; i++ )
@@ -98,6 +125,20 @@ namespace Microbial.Tests
             Frames( frames );
             s_Keys.Remove( key );
             Frames( 1 );
+        }
+
+        /// <summary>Holds a key down until the condition holds; fails after maxFrames.</summary>
+        public void HoldUntil( Keys key, Func<bool> condition, int maxFrames = 300 )
+        {
+            s_Keys.Add( key );
+            try
+            {
+                Until( condition, maxFrames );
+            }
+            finally
+            {
+                s_Keys.Remove( key );
+            }
         }
 
         /// <summary>Presses and releases a key, then lets the screens settle.</summary>

@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using BEPUphysics;
+using BEPUphysics.Entities;
+using BEPUphysics.Entities.Prefabs;
+using Microsoft.Xna.Framework;
+using TalneTix.GameFramework;
+using Xunit;
+
+namespace Microbial.Tests
+{
+    /// <summary>Level loading and the rules of the level parts, in a running level.</summary>
+    public class RuleLevelTests : IClassFixture<RuleGame>
+    {
+        private readonly GameHarness h;
+
+        public RuleLevelTests( RuleGame game )
+        {
+            h = game.H;
+        }
+
+        private static Sphere Ball( Space space, float z, float speed = 6 )
+        {
+            var ball = new Sphere( new Vector3( -8, 0, z ), 0.5f, 1 ) { LinearVelocity = new Vector3( speed, 0, 0 ), LinearDamping = 0.6f };
+            space.Add( ball );
+            return ball;
+        }
+
+        [Fact]
+        public void SceneLoaderPlacesKnownPartsAndSkipsOthers( )
+        {
+            GameObject scene = RuleKit.Level( h, "rule-scene.xml" );
+            string[] parts = { "Banana", "Receptor", "SceneryMesh", "GrayWall" };
+            Assert.Equal( parts.Skip( 1 ), scene.Children.Select( c => c.Name ).Where( parts.Contains ) );
+
+            // Scale 2, a quarter turn about Y and a translation, written row by row.
+            Entity receptor = RuleKit.Body( RuleKit.Part( scene, "Receptor" ) );
+            Assert.Equal( 0, Vector3.Distance( new Vector3( -6, 0, 3 ), receptor.Position ), 4 );
+            Quaternion turn = Quaternion.CreateFromAxisAngle( Vector3.UnitY, MathHelper.PiOver2 );
+            Assert.Equal( 1, Math.Abs( Quaternion.Dot( turn, receptor.Orientation ) ), 3 );
+            Assert.Equal( -6, RuleKit.Body( RuleKit.Part( scene, "GrayWall" ) ).Position.Z, 4 );
+
+            // The mesh's two triangles make a wall across x = 5; the ball meets the second one.
+            Sphere ball = Ball( scene.Parent.Find<PhysicsSpaceComponent>( ).Space, 1 );
+            ball.Position = new Vector3( 2, 0, 1 );
+            ball.LinearDamping = 0;
+            h.Frames( 90 );
+            Assert.InRange( ball.Position.X, -10, 4.6f );
+        }
+
+        [Fact]
+        public void PolypsLetBodiesThroughByTheirRules( )
+        {
+            GameObject scene = RuleKit.Level( h, "rule-pass.xml" );
+            Space space = scene.Parent.Find<PhysicsSpaceComponent>( ).Space;
+            h.Frames( 2 );
+            Entity player = RuleKit.Body( RuleKit.Part( scene, "PlayerCell" ) );
+            Entity virus = RuleKit.Body( RuleKit.Part( scene, "SeekerVirus" ) );
+            virus.AngularVelocity = Vector3.Zero;
+            player.LinearVelocity = new Vector3( 6, 0, 0 );
+            Sphere nearClosed = Ball( space, -5 ), nearOpen = Ball( space, 5 );
+            h.Frames( 90 );
+
+            // The orange polyps let the cell through and hold the virus back.
+            Assert.InRange( player.Position.X, -5, 0 );
+            Assert.InRange( virus.Position.X, 5.8f, 7 );
+            Assert.InRange( nearClosed.Position.X, -10, -5.9f );
+            Assert.InRange( nearOpen.Position.X, -5, 0 );
+
+            // The toggle opens the closed polyp and closes the open one.
+            h.State.PolypToggleState = true;
+            h.Frames( 2 );
+            nearClosed.LinearVelocity = new Vector3( 6, 0, 0 );
+            nearOpen.Position = new Vector3( -8, 0, 5 );
+            nearOpen.LinearVelocity = new Vector3( 6, 0, 0 );
+            h.Frames( 90 );
+            Assert.InRange( nearClosed.Position.X, -5, 0 );
+            Assert.InRange( nearOpen.Position.X, -10, -5.9f );
+            Assert.False( h.State.PlayerKilled );
+        }
+
+        [Fact]
+        public void TumorColonySplitsOnceAPeriodAndSpeedsUp( )
+        {
+            GameObject scene = RuleKit.Level( h, "rule-tumor.xml" );
+            GameStateComponent state = h.State;
+            Func<int> tumors = ( ) => scene.Children.Count( c => c.Name == "TumorCell" );
+            var clock = new RuleProbe( new GameObject( "Clock", scene ) );
+            state.TumorMultiplyPeriod = 1000;
+            state.TumorMultiplyTimer = 0;
+            h.Frames( 30 );
+            // Three tumors, one shared clock.
+            Assert.InRange( clock.Seconds, 0.3f, 10 );
+            Assert.InRange( state.TumorMultiplyTimer, clock.Seconds - 0.001f, clock.Seconds + 0.001f );
+
+            state.TumorMultiplyPeriod = 2;
+            state.TumorMultiplyTimer = 1.999f;
+            h.Until( ( ) => tumors( ) > 3 );
+            Assert.Equal( 4, tumors( ) );
+            Assert.Equal( 1.66f, state.TumorMultiplyPeriod, 4 );
+            Assert.InRange( state.TumorMultiplyTimer, -0.84f, 0.9f );
+
+            state.TumorMultiplyPeriod = 0.35f;
+            state.TumorMultiplyTimer = 0.35f;
+            h.Until( ( ) => tumors( ) > 4 );
+            Assert.Equal( 5, tumors( ) );
+            Assert.Equal( 0.3f, state.TumorMultiplyPeriod, 5 );
+        }
+    }
+}
