@@ -70,11 +70,6 @@ namespace Microbial.Tests
             return h.StartLevel( 2, file ).Children.First( c => c.Name == "3dSceneRoot" );
         }
 
-        public static GameObject Part( GameObject sceneRoot, string name, int index = 0 )
-        {
-            return sceneRoot.Children.Where( c => c.Name == name ).ElementAt( index );
-        }
-
         public static BEPUphysics.Entities.Entity Body( GameObject part )
         {
             return part.Find<EntityComponent>( ).Entity;

@@ -34,11 +34,11 @@ namespace Microbial.Tests
             Assert.Equal( parts.Skip( 1 ), scene.Children.Select( c => c.Name ).Where( parts.Contains ) );
 
             // Scale 2, a quarter turn about Y and a translation, written row by row.
-            Entity receptor = RuleKit.Body( RuleKit.Part( scene, "Receptor" ) );
+            Entity receptor = RuleKit.Body( h.Parts( "Receptor" )[0] );
             Assert.Equal( 0, Vector3.Distance( new Vector3( -6, 0, 3 ), receptor.Position ), 4 );
             Quaternion turn = Quaternion.CreateFromAxisAngle( Vector3.UnitY, MathHelper.PiOver2 );
             Assert.Equal( 1, Math.Abs( Quaternion.Dot( turn, receptor.Orientation ) ), 3 );
-            Assert.Equal( -6, RuleKit.Body( RuleKit.Part( scene, "GrayWall" ) ).Position.Z, 4 );
+            Assert.Equal( -6, RuleKit.Body( h.Parts( "GrayWall" )[0] ).Position.Z, 4 );
 
             // The mesh's two triangles make a wall across x = 5; the ball meets the second one.
             Sphere ball = Ball( scene.Parent.Find<PhysicsSpaceComponent>( ).Space, 1 );
@@ -54,8 +54,8 @@ namespace Microbial.Tests
             GameObject scene = RuleKit.Level( h, "rule-pass.xml" );
             Space space = scene.Parent.Find<PhysicsSpaceComponent>( ).Space;
             h.Frames( 2 );
-            Entity player = RuleKit.Body( RuleKit.Part( scene, "PlayerCell" ) );
-            Entity virus = RuleKit.Body( RuleKit.Part( scene, "SeekerVirus" ) );
+            Entity player = RuleKit.Body( h.Parts( "PlayerCell" )[0] );
+            Entity virus = RuleKit.Body( h.Parts( "SeekerVirus" )[0] );
             virus.AngularVelocity = Vector3.Zero;
             player.LinearVelocity = new Vector3( 6, 0, 0 );
             Sphere nearClosed = Ball( space, -5 ), nearOpen = Ball( space, 5 );
