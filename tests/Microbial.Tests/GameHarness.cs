@@ -31,8 +31,7 @@ namespace Microbial.Tests
 
         public GameHarness( string saveData = null )
         {
-            Home = Path.Combine( Path.GetTempPath( ), "microbial-test-" + Guid.NewGuid( ).ToString( "N" ) );
-            Directory.CreateDirectory( Home );
+            Home = RuleKit.TempDir( );
             Environment.SetEnvironmentVariable( "HOME", Home );
             if( saveData != null )
             {
@@ -61,7 +60,10 @@ namespace Microbial.Tests
             Game.RunOneFrame( );
         }
 
-        public string SavePath => Path.Combine( Home, "SavedGames", "Microbial", "Microbial", "Player1", "SaveData.txt" );
+        public string SavePath => SavePathIn( Home );
+
+        /// <summary>Where the game saves progress when HOME is home.</summary>
+        public static string SavePathIn( string home ) => Path.Combine( home, "SavedGames", "Microbial", "Microbial", "Player1", "SaveData.txt" );
 
         public ScreenManager Screens => Game.ScreenManager;
 
@@ -77,9 +79,11 @@ namespace Microbial.Tests
         public string Shown => string.Join( "|", Game.Locator.GetComponents( typeof( TextComponent ) )
             .Cast<TextComponent>( ).Where( t => t.Alpha > 0 ).Select( t => t.TextBuilder.ToString( ).Replace( '\n', ' ' ) ) );
 
+        /// <summary>The 3D scene root of the level on top.</summary>
+        public GameObject Scene => TopScreen.Children.First( c => c.Name == "3dSceneRoot" );
+
         /// <summary>The parts named name in the level on top.</summary>
-        public List<GameObject> Parts( string name ) =>
-            TopScreen.Children.First( c => c.Name == "3dSceneRoot" ).Children.Where( c => c.Name == name ).ToList( );
+        public List<GameObject> Parts( string name ) => Scene.Children.Where( c => c.Name == name ).ToList( );
 
         /// <summary>True once the game asked the platform to quit.</summary>
         public bool Exited

@@ -14,7 +14,7 @@ namespace Microbial.Tests
     {
         private static GameObject Cell( GameHarness harness ) => harness.Parts( "PlayerCell" ).Single( );
 
-        private static float CellX( GameHarness harness ) => Cell( harness ).Find<EntityComponent>( ).Entity.Position.X;
+        private static float CellX( GameHarness harness ) => RuleKit.Body( Cell( harness ) ).Position.X;
 
         private static Material CellMaterial( GameHarness harness ) => Cell( harness ).Find<ModelComponent>( ).Material;
 

@@ -65,7 +65,7 @@ namespace Microbial.Tests
             Environment.SetEnvironmentVariable( "HOME", temp );
             try
             {
-                test( Path.Combine( temp, "SavedGames", "Microbial", "Microbial", "Player1", "SaveData.txt" ) );
+                test( GameHarness.SavePathIn( temp ) );
             }
             finally
             {

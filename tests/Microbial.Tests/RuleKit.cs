@@ -67,7 +67,8 @@ namespace Microbial.Tests
         public static GameObject Level( GameHarness h, string file )
         {
             RuleKit.Blank( h );
-            return h.StartLevel( 2, file ).Children.First( c => c.Name == "3dSceneRoot" );
+            h.StartLevel( 2, file );
+            return h.Scene;
         }
 
         public static BEPUphysics.Entities.Entity Body( GameObject part )
