@@ -56,6 +56,8 @@ namespace Microbial.Tests
             }
 
             Game = new GameMain( );
+            // One update per tick, so the tests' frame counts are the game's own steps.
+            Game.MaxElapsedTime = Game.TargetElapsedTime;
             s_Keys.Clear( );
             Game.RunOneFrame( );
         }
