@@ -30,8 +30,17 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
     }
 
+    public enum AvatarAnimationPreset
+    {
+        Stand0
+    }
+
     public class AvatarAnimation
     {
+        public AvatarAnimation( AvatarAnimationPreset animationPreset )
+        {
+        }
+
         public void Update( TimeSpan elapsedAnimationTime, bool loop )
         {
         }

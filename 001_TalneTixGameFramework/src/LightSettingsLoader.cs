@@ -14,7 +14,7 @@ namespace TalneTix.GameFramework
         /// </summary>
         public static void Load( string path, LightingParameters lights )
         {
-            StreamReader srAsset = File.OpenText( path );
+            using StreamReader srAsset = File.OpenText( path );
 
             // DTD processing is ignored and no resolver is set, so the file cannot pull in
             // external entities.
@@ -48,7 +48,7 @@ namespace TalneTix.GameFramework
                 ParsingUtilities.GetXmlFloatValue( xDocument.Root.Element( "Point1" ), "Radius", ref lights.Points[1].Radius );
             }
 
-            // The reader is closed only if parsing succeeds; an exception leaves the file open.
+            // The using closes the reader as well when parsing throws.
             srAsset.Close( );
         }
         #endregion

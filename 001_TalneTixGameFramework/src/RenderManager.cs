@@ -327,8 +327,12 @@ namespace TalneTix.GameFramework
                         currentPointer = AvatarComponent.AdjustedBindPose;
                     }
 
-                    // m_AvatarAnimation is never assigned in this class, so this call depends on
-                    // it being set up some other way.
+                    // The animation is made for the first ready avatar, as the renderer is on first draw.
+                    if( m_AvatarAnimation == null )
+                    {
+                        m_AvatarAnimation = new AvatarAnimation( AvatarAnimationPreset.Stand0 );
+                    }
+
                     m_AvatarAnimation.Update( TimeSpan.FromSeconds( 0 ), false );
 
                     avatarComponent.Renderer.Draw( currentPointer, new AvatarExpression( ) );

@@ -106,5 +106,23 @@ namespace Microbial.Tests
             Assert.Equal( 5, tumors( ) );
             Assert.Equal( 0.3f, state.TumorMultiplyPeriod, 5 );
         }
+
+        [Theory]
+        [InlineData( "rule-new-tumor.xml" )]
+        [InlineData( "rule-new-virus.xml" )]
+        public void APartMadeBesideTheCellKillsItBeforeItsFirstUpdate( string part )
+        {
+            GameObject scene = RuleKit.Level( h, "job-receptor.xml" );
+            // Made in the update pass, as a split tumor is, the part meets the cell in that frame's step.
+            var maker = new GameObject( "Maker", scene );
+            maker.AddComponent( new UpdateableComponent( t =>
+            {
+                scene.Remove( maker );
+                SceneLoader.LoadScene( System.IO.Path.Combine( AppContext.BaseDirectory, "Levels", part ), "Microbial.GameObjects", scene );
+            } ) );
+            h.Frames( 1 );
+            Assert.True( h.State.PlayerKilled );
+            Assert.Empty( h.Parts( "PlayerCell" ) );
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace Microbial.GameObjects
             // keep accumulating.
             m_CellSphere.LinearDamping = 0.6f;
             m_CellSphere.AngularDamping = 0.6f;
-            m_CellSphere.CollisionInformation.Tag = new CollideableTag() { IsPlayer = true };
+            m_CellSphere.CollisionInformation.Tag = new CollideableTag() { IsPlayer = true, Owner = this };
             Nearest<PhysicsSpaceComponent>().Space.Add( m_CellSphere );
 
             // Entity component.

@@ -109,6 +109,8 @@ namespace Microbial.GameObjects
                 // surface.
                 Nearest<ParticleBankComponent>()["VirusBurst"].Do(((EntityCollidable)other).Entity.Position + new Vector3(0.0f, 0.3f, 0.0f));
 
+                // The player is the one touched, so a virus made since its last update still finds it.
+                m_PlayerCell = (PlayerCell)collideableTag.Owner;
                 // The position is read before the player's entity leaves the space, because the
                 // new viruses are placed around it.
                 var position = m_PlayerCell.Find<EntityComponent>().Entity.Position;

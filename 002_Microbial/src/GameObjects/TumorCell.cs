@@ -118,8 +118,8 @@ namespace Microbial.GameObjects
                 Nearest<SoundBankComponent>().Play("VirusAttack");
                 gameState.PlayerKilled = true;
                 Nearest<ParticleBankComponent>()["PlayerCellBurst"].Do(((EntityCollidable)other).Entity.Position);
-                // Uses the cached player reference; the player must have been found in an earlier
-                // update before a collision can kill.
+                // The player is the one touched, so a tumor split since its last update still finds it.
+                m_PlayerCell = (PlayerCell)collideableTag.Owner;
                 Nearest<PhysicsSpaceComponent>().Space.Remove(m_PlayerCell.Find<EntityComponent>().Entity);
                 m_PlayerCell.Parent.Remove(m_PlayerCell);
             }
