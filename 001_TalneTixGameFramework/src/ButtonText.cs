@@ -146,98 +146,81 @@ namespace TalneTix.GameFramework
             this.m_TextLayer.EmptyComponents();
             this.m_LastSetText = text;
             MatchCollection matchCollection = Regex.Matches(text, "\\{\\w+\\}");
-            int num = 0;
+            int textStart = 0;
             foreach (Match match in matchCollection)
             {
                 // Text before the first token or between two tokens; empty runs are skipped in
                 // AddNormalText.
-                string text2 = text.Substring(num, match.Index - num);
-                this.AddNormalText(text2);
+                this.AddNormalText(text.Substring(textStart, match.Index - textStart));
                 this.AddButtonText(match.Value);
-                num = match.Index + match.Length;
+                textStart = match.Index + match.Length;
             }
-            string text3 = text.Substring(num);
-            this.AddNormalText(text3);
+            this.AddNormalText(text.Substring(textStart));
             // Running width of the pieces laid so far, as a fraction of the viewport width.
-            float num2 = 0f;
-            Vector2 value = new Vector2((float)base.Game.GraphicsDevice.Viewport.Width, (float)base.Game.GraphicsDevice.Viewport.Height);
-            float num3 = 0f;
-            float num4 = 0f;
+            float totalWidth = 0f;
+            Vector2 viewportSize = new Vector2(base.Game.GraphicsDevice.Viewport.Width, base.Game.GraphicsDevice.Viewport.Height);
+            float textOffsetY = 0f;
+            float glyphOffsetY = 0f;
             // Glyphs are drawn at ButtonFontRelativeSize times the text size, so the smaller of
             // the two fonts is pushed down by half the height difference to share a centre line.
             // With the default 2 and TextSize 0.1, glyphs are 0.2 and plain text moves down by
             // 0.05.
-            float num5 = this.TextSize * this.ButtonFontRelativeSize;
-            if (num5 > this.TextSize)
+            float glyphSize = this.TextSize * this.ButtonFontRelativeSize;
+            if (glyphSize > this.TextSize)
             {
-                num3 = (num5 - this.TextSize) / 2f;
+                textOffsetY = (glyphSize - this.TextSize) / 2f;
             }
             else
             {
-                num4 = (this.TextSize - num5) / 2f;
+                glyphOffsetY = (this.TextSize - glyphSize) / 2f;
             }
-            using (List<FrameworkComponent>.Enumerator enumerator = this.m_TextLayer.Components.GetEnumerator())
+            foreach (FrameworkComponent component in this.m_TextLayer.Components)
             {
-                while (enumerator.MoveNext())
+                TextComponent textComponent = component as TextComponent;
+                if (textComponent != null)
                 {
-                    FrameworkComponent current = enumerator.Current;
-                    TextComponent textComponent = current as TextComponent;
-                    if (textComponent != null)
+                    // Converts a pixel measure to screen fractions: Size times viewport height
+                    // gives the target line height in pixels, and dividing by the font's
+                    // LineSpacing gives the scale applied to the measured string.
+                    Vector2 pieceSize = textComponent.Font.MeasureString(textComponent.TextBuilder);
+                    float lineHeight = textComponent.Size * viewportSize.Y;
+                    float scale = lineHeight / textComponent.Font.LineSpacing;
+                    pieceSize /= viewportSize;
+                    pieceSize *= scale;
+                    textComponent.Position.X = totalWidth;
+                    textComponent.Position.Y = this.Position.Y;
+                    totalWidth += pieceSize.X;
+                    if (textComponent.Font == this.ButtonFont)
                     {
-                        // Converts a pixel measure to screen fractions: Size times viewport height
-                        // gives the target line height in pixels, and dividing by the font's
-                        // LineSpacing gives the scale applied to the measured string.
-                        Vector2 vector = textComponent.Font.MeasureString(textComponent.TextBuilder);
-                        float num6 = (float)textComponent.Size * value.Y;
-                        float num7 = num6 / (float)textComponent.Font.LineSpacing;
-                        vector /= value;
-                        vector *= num7;
-                        textComponent.Position.X = num2;
-                        textComponent.Position.Y = this.Position.Y;
-                        num2 += vector.X;
-                        if (textComponent.Font == this.ButtonFont)
-                        {
-                            textComponent.Position.Y += num4;
-                        }
-                        else
-                        {
-                            textComponent.Position.Y += num3;
-                        }
+                        textComponent.Position.Y += glyphOffsetY;
+                    }
+                    else
+                    {
+                        textComponent.Position.Y += textOffsetY;
                     }
                 }
             }
             // Offset added to every piece once the total width is known; Center puts half the
             // width either side of Position.X.
-            float num8 = 0f;
-            TextHorizontalAlignment horizontalAlignment = this.HorizontalAlignment;
-            if (horizontalAlignment != TextHorizontalAlignment.Left)
+            float alignmentOffset = 0f;
+            switch (this.HorizontalAlignment)
             {
-                if (horizontalAlignment != TextHorizontalAlignment.Center)
-                {
-                    if (horizontalAlignment == TextHorizontalAlignment.Right)
-                    {
-                        num8 = this.Position.X - num2;
-                    }
-                }
-                else
-                {
-                    num8 = this.Position.X - num2 / 2f;
-                }
+                case TextHorizontalAlignment.Left:
+                    alignmentOffset = this.Position.X;
+                    break;
+                case TextHorizontalAlignment.Center:
+                    alignmentOffset = this.Position.X - totalWidth / 2f;
+                    break;
+                case TextHorizontalAlignment.Right:
+                    alignmentOffset = this.Position.X - totalWidth;
+                    break;
             }
-            else
+            foreach (FrameworkComponent component in this.m_TextLayer.Components)
             {
-                num8 = this.Position.X;
-            }
-            using (List<FrameworkComponent>.Enumerator enumerator2 = this.m_TextLayer.Components.GetEnumerator())
-            {
-                while (enumerator2.MoveNext())
+                TextComponent textComponent = component as TextComponent;
+                if (textComponent != null)
                 {
-                    FrameworkComponent current2 = enumerator2.Current;
-                    TextComponent textComponent2 = current2 as TextComponent;
-                    if (textComponent2 != null)
-                    {
-                        textComponent2.Position.X += num8;
-                    }
+                    textComponent.Position.X += alignmentOffset;
                 }
             }
         }

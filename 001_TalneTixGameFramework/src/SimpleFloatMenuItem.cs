@@ -61,10 +61,10 @@ namespace TalneTix.GameFramework
         /// </summary>
         private bool SetValueSafe(float newValue)
         {
-            float num = this.m_Value;
-            newValue = (float)System.Math.Round((double)(newValue / this.ValueIncrement)) * this.ValueIncrement;
+            float oldValue = this.m_Value;
+            newValue = (float)System.Math.Round(newValue / this.ValueIncrement) * this.ValueIncrement;
             newValue = MathHelper.Clamp(newValue, this.MinValue, this.MaxValue);
-            if (newValue != num)
+            if (newValue != oldValue)
             {
                 this.m_Value = newValue;
                 return true;
@@ -76,8 +76,8 @@ namespace TalneTix.GameFramework
             this.m_Text.TextBuilder.Length = 0;
             this.m_Text.TextBuilder.Append(this.m_OriginalLabel);
             // Value 0.5 is shown as "50%" straight after the label, with no separator added.
-            int value = (int)System.Math.Round((double)(this.Value * 100f));
-            this.m_Text.TextBuilder.Append(value);
+            int percent = (int)System.Math.Round(this.Value * 100f);
+            this.m_Text.TextBuilder.Append(percent);
             this.m_Text.TextBuilder.Append("%");
         }
     }

@@ -12,7 +12,7 @@ namespace TalneTix.GameFramework
         private bool m_IsTransitioningOn;
         private float m_TransitionPosition;
 
-        public Microsoft.Xna.Framework.Graphics.SpriteFont Font
+        public SpriteFont Font
         {
             get
             {
@@ -72,10 +72,10 @@ namespace TalneTix.GameFramework
         }
         public SimpleMenuItem(Menu parent, string label, System.Action onClick = null) : base(parent)
         {
-            this.AddComponent(new UpdateableComponent(new UpdateableComponent.UpdateHandler(this.Update)));
+            this.AddComponent(new UpdateableComponent(this.Update));
             this.m_Text = new TextComponent();
             this.m_Text.Font = this.GetContentManager().Load<SpriteFont>("GameFrameworkContent/Fonts/DebugFont");
-            this.m_Text.Color = Microsoft.Xna.Framework.Color.White;
+            this.m_Text.Color = Color.White;
             this.m_Text.HorizontalAlignment = TextHorizontalAlignment.Center;
             this.m_Text.IsShadowed = true;
             // Position reads back from m_Text, so this line needs m_Text to be created first.
@@ -120,17 +120,17 @@ namespace TalneTix.GameFramework
         }
         protected virtual void Update(GameTime gameTime)
         {
-            float num = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (this.m_IsTransitioningOn && this.m_TransitionPosition < 1f)
             {
                 // Moves the fade position by elapsed time over 0.3 seconds, clamped to 0 to 1, so
                 // a long frame cannot overshoot.
-                this.m_TransitionPosition += num / 0.3f;
+                this.m_TransitionPosition += elapsedTime / 0.3f;
                 this.m_TransitionPosition = MathHelper.Clamp(this.m_TransitionPosition, 0f, 1f);
             }
             else if (!this.m_IsTransitioningOn && this.m_TransitionPosition > 0f)
             {
-                this.m_TransitionPosition -= num / 0.3f;
+                this.m_TransitionPosition -= elapsedTime / 0.3f;
                 this.m_TransitionPosition = MathHelper.Clamp(this.m_TransitionPosition, 0f, 1f);
             }
             // SmoothStep eases the start and end of the fade. The alpha is also put into Color
@@ -138,10 +138,10 @@ namespace TalneTix.GameFramework
             this.m_Text.Alpha = MathHelper.SmoothStep(0f, 1f, this.m_TransitionPosition);
             if (this.IsSelected)
             {
-                this.m_Text.Color = new Microsoft.Xna.Framework.Color(1f, 1f, 1f, this.m_Text.Alpha);
+                this.m_Text.Color = new Color(1f, 1f, 1f, this.m_Text.Alpha);
                 return;
             }
-            this.m_Text.Color = new Microsoft.Xna.Framework.Color(0.5f, 0.5f, 0.5f, this.m_Text.Alpha);
+            this.m_Text.Color = new Color(0.5f, 0.5f, 0.5f, this.m_Text.Alpha);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace TalneTix.GameFramework
             this.Position = new Vector2(0.5f, 0.5f);
             this.Size = new Vector2(1f, 1f);
             this.Visible = true;
-            this.Tint = Microsoft.Xna.Framework.Color.White.ToVector4();
+            this.Tint = Color.White.ToVector4();
         }
         /// <summary>
         /// Sets Size so the texture maps one texel to one pixel; a 256-wide texture on a 1280-wide
@@ -32,7 +32,7 @@ namespace TalneTix.GameFramework
             {
                 return;
             }
-            this.Size = new Vector2((float)((float)this.Texture.Width / (float)this.Texture.GraphicsDevice.Viewport.Width), (float)((float)this.Texture.Height / (float)this.Texture.GraphicsDevice.Viewport.Height));
+            this.Size = new Vector2((float)this.Texture.Width / this.Texture.GraphicsDevice.Viewport.Width, (float)this.Texture.Height / this.Texture.GraphicsDevice.Viewport.Height);
         }
     }
 }

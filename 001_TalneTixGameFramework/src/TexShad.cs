@@ -40,7 +40,7 @@ namespace TalneTix.GameFramework
             this.ColorTexture = null;
             this.SpecularPower = 10f;
             this.SpecularAmount = 0.5f;
-            this.Tint = Microsoft.Xna.Framework.Color.White.ToVector4();
+            this.Tint = Color.White.ToVector4();
         }
         /// <summary>
         /// Parameters are set only if the loaded effect has them, since the fallback effect may
@@ -70,17 +70,17 @@ namespace TalneTix.GameFramework
         {
             base.LoadSettings(materialNode);
             this.ColorTexture = this.m_Content.Load<Texture2D>("GameFrameworkContent/Textures/Blank");
-            XElement xElement = materialNode.Element("Options");
-            if (xElement == null)
+            XElement optionsNode = materialNode.Element("Options");
+            if (optionsNode == null)
             {
                 return;
             }
             // Each value is written through ref, so an entry absent from Options leaves the
             // current value in place.
-            ParsingUtilities.GetXmlAssetPathAndLoadAsset<Texture2D>(xElement, "ColorTexturePath", this.m_Content, ref this.ColorTexture);
-            ParsingUtilities.GetXmlFloatValue(xElement, "SpecularPower", ref this.SpecularPower);
-            ParsingUtilities.GetXmlFloatValue(xElement, "SpecularAmount", ref this.SpecularAmount);
-            ParsingUtilities.GetXmlVector4Value(xElement, "Tint", ref this.Tint);
+            ParsingUtilities.GetXmlAssetPathAndLoadAsset<Texture2D>(optionsNode, "ColorTexturePath", this.m_Content, ref this.ColorTexture);
+            ParsingUtilities.GetXmlFloatValue(optionsNode, "SpecularPower", ref this.SpecularPower);
+            ParsingUtilities.GetXmlFloatValue(optionsNode, "SpecularAmount", ref this.SpecularAmount);
+            ParsingUtilities.GetXmlVector4Value(optionsNode, "Tint", ref this.Tint);
         }
     }
 }

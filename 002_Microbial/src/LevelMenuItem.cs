@@ -101,7 +101,7 @@ namespace Microbial
             AddComponent(m_Border);
 
             m_Text = new TextComponent();
-            m_Text.Font = GetContentManager().Load<Microsoft.Xna.Framework.Graphics.SpriteFont>(@"Content/Fonts/MenuFont");
+            m_Text.Font = GetContentManager().Load<SpriteFont>(@"Content/Fonts/MenuFont");
             m_Text.Color = Color.White;
             m_Text.HorizontalAlignment = TextHorizontalAlignment.Center;
             m_Text.IsShadowed = false;
