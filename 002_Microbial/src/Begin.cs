@@ -29,14 +29,14 @@ namespace Microbial {
 			m_Text.Font = GetContentManager().Load<SpriteFont>("GameFrameworkContent/Fonts/DebugFont");
 			m_Text.TextBuilder.Append("");
 			m_Text.Position = new Vector2(0.5f, 0.5f);
-			m_Text.HorizontalAlignment = TextHorizontalAlignment.Centered;
+			m_Text.HorizontalAlignment = TextHorizontalAlignment.Center;
 			m_Text.Color = Color.Black;
 			AddComponent(m_Text);
 
 			ButtonText buttonText = new ButtonText(this);
 			buttonText.TextSize = 0.05f;
 			buttonText.Position = new Vector2(0.5f, 0.5f);
-			buttonText.HorizontalAlignment = TextHorizontalAlignment.Centered;
+			buttonText.HorizontalAlignment = TextHorizontalAlignment.Center;
 			buttonText.SetText("{LT} This is {A} test of some {B} big stuff. {RT}");
 
 		}

@@ -66,23 +66,23 @@ namespace Microbial
             SpriteFont menuFont = GetContentManager().Load<SpriteFont>("Content/Fonts/MenuFont");
             float size = 0.07f;
 
-            SimpleMenuItem item = new SimpleMenuItem(m_Menu, "Continue")
+            SimpleMenuItem continueItem = new SimpleMenuItem(m_Menu, "Continue")
             {
                 Font     = menuFont,
                 FontSize = size
             };
-            item.OnClick = () => {
+            continueItem.OnClick = () => {
                 Game.ScreenManager.TransitionPopupOff(this);
             };
 
-            SimpleMenuItem item2 = new SimpleMenuItem(m_Menu, "Back to Menu")
+            SimpleMenuItem backToMenuItem = new SimpleMenuItem(m_Menu, "Back to Menu")
             {
                 Font = menuFont,
                 FontSize = size
             };
             // The popup is removed first, then the level select screen replaces the gameplay
             // screen under it.
-            item2.OnClick = () => {
+            backToMenuItem.OnClick = () => {
                 Nearest<SoundBankComponent>().Play("ProteinDissolve");
                 Game.ScreenManager.TransitionPopupOff(this);
                 Game.ScreenManager.TransitionTo(new LevelSelectScreen(Game.ScreenManager));

@@ -99,7 +99,7 @@ namespace Microbial {
 			m_TitleText = new ComponentWrapper<TextComponent>("TitleText", this);
 			m_TitleText.Component.Color = Color.White;
 			m_TitleText.Component.Font = GetContentManager().Load<SpriteFont>("Content/Fonts/StartText");
-			m_TitleText.Component.HorizontalAlignment = TextHorizontalAlignment.Centered;
+			m_TitleText.Component.HorizontalAlignment = TextHorizontalAlignment.Center;
 			m_TitleText.Component.IsShadowed = true;
 			m_TitleText.Component.Position = new Vector2(0.5f, 0.1f);
 			m_TitleText.Component.SetNaturalSize(Game.GraphicsDevice);
@@ -109,7 +109,7 @@ namespace Microbial {
 			m_MenuButtonText.TextSize = TextComponent.GetNaturalSize(m_MenuButtonText.TextFont, Game.GraphicsDevice);
 			m_MenuButtonText.ButtonFontRelativeSize = 2f;
 			m_MenuButtonText.Position = new Vector2(0.5f, 0.84f);
-			m_MenuButtonText.HorizontalAlignment = TextHorizontalAlignment.Centered;
+			m_MenuButtonText.HorizontalAlignment = TextHorizontalAlignment.Center;
 			m_MenuButtonText.IsShadowed = true;
 			m_MenuButtonText.SetText("Enter: Play    Esc: Back");
 
@@ -183,13 +183,13 @@ namespace Microbial {
 		/// selected index plus one.
 		/// </summary>
 		void LevelItem_Click() {
-			int levelIndex = m_Menu.SelectedIndex + 1;
-			if (levelIndex > m_GameState.HighestUnlockedLevel) {
+			int levelNumber = m_Menu.SelectedIndex + 1;
+			if (levelNumber > m_GameState.HighestUnlockedLevel) {
 				Game.ScreenManager.TransitionPopupOn(m_NormalLockPopup);
 				return;
 			}
 			Nearest<SoundBankComponent>().Play("ProteinDissolve");
-			Game.ScreenManager.TransitionTo(new GameplayScreen(Game.ScreenManager, levelIndex));
+			Game.ScreenManager.TransitionTo(new GameplayScreen(Game.ScreenManager, levelNumber));
 		}
 
 		void Menu_Back() {
@@ -209,12 +209,12 @@ namespace Microbial {
 			m_TitleText.Component.TextBuilder.Length = 0;
 			LevelManagerComponent lmc = Nearest<LevelManagerComponent>();
 
-			int levelIndex = m_Menu.SelectedIndex + 1;
+			int levelNumber = m_Menu.SelectedIndex + 1;
 			// Locked levels show their number only; the title list is not read for them.
-			if (levelIndex > m_GameState.HighestUnlockedLevel) {
+			if (levelNumber > m_GameState.HighestUnlockedLevel) {
 
 				m_TitleText.Component.TextBuilder.Append("Level ");
-				m_TitleText.Component.TextBuilder.Append(levelIndex);
+				m_TitleText.Component.TextBuilder.Append(levelNumber);
 				m_TitleText.Component.TextBuilder.Append(": (locked)");
 				return;
 			}
