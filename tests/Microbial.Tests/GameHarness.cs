@@ -31,7 +31,7 @@ namespace Microbial.Tests
 
         public GameHarness( string saveData = null )
         {
-            Home = RuleKit.TempDir( );
+            Home = TestKit.TempDir( );
             Environment.SetEnvironmentVariable( "HOME", Home );
             if( saveData != null )
             {

@@ -10,11 +10,11 @@ using Xunit;
 namespace Microbial.Tests
 {
     /// <summary>Screens, popups, subtree gates, menus and ButtonText in a running game.</summary>
-    public class RuleUiTests : IClassFixture<RuleGame>
+    public class UiTests : IClassFixture<SharedGame>
     {
         private readonly GameHarness h;
 
-        public RuleUiTests( RuleGame game )
+        public UiTests( SharedGame game )
         {
             h = game.H;
         }
@@ -28,12 +28,12 @@ namespace Microbial.Tests
         public void ScreensTakeTurnsAndPopupsStackAbove( )
         {
             ScreenManager sm = h.Screens;
-            GameObject first = RuleKit.Blank( h );
+            GameObject first = TestKit.Blank( h );
             S( first ).TransitionOffTime = 0.2f;
             S( first ).PreserveOnRemoval = true;
-            var firstProbe = new RuleProbe( first );
-            GameObject next = RuleKit.NewScreen( h, "Next", 0.2f, 0.2f );
-            var nextProbe = new RuleProbe( next );
+            var firstProbe = new UpdateProbe( first );
+            GameObject next = TestKit.NewScreen( h, "Next", 0.2f, 0.2f );
+            var nextProbe = new UpdateProbe( next );
             string atAction = null;
             sm.BetweenTransitionActionQueue.Enqueue( ( ) => atAction = S( first ).TransitionState + " " + ( first.Parent == sm.Screens ) + " " + S( next ).TransitionPosition );
 
@@ -63,7 +63,7 @@ namespace Microbial.Tests
             Assert.Same( sm.InactiveScreens, first.Parent );
             Assert.NotNull( S( first ) );
             int parkedUpdates = firstProbe.Updates;
-            GameObject third = RuleKit.NewScreen( h, "Third", 0.05f, 0.05f );
+            GameObject third = TestKit.NewScreen( h, "Third", 0.05f, 0.05f );
             sm.TransitionTo( third );
             h.Until( ( ) => S( third ).TransitionState == ScreenTransitionState.On );
             Assert.Null( next.Parent );
@@ -71,7 +71,7 @@ namespace Microbial.Tests
             Assert.Equal( parkedUpdates, firstProbe.Updates );
 
             // Popups: parked until shown, the top one takes IsOnTop, screens stay drawn beneath.
-            GameObject popup = RuleKit.NewScreen( h, "Popup", 0.2f, 0.2f, sm.InactiveScreens );
+            GameObject popup = TestKit.NewScreen( h, "Popup", 0.2f, 0.2f, sm.InactiveScreens );
             S( popup ).PreserveOnRemoval = true;
             sm.TransitionPopupOn( popup );
             Assert.Same( sm.Popups, popup.Parent );
@@ -80,7 +80,7 @@ namespace Microbial.Tests
             Assert.False( S( third ).IsOnTop );
             Assert.True( third.Find<RenderableComponent>( ).Visible );
 
-            GameObject second = RuleKit.NewScreen( h, "Second", 0.05f, 0.05f, sm.InactiveScreens );
+            GameObject second = TestKit.NewScreen( h, "Second", 0.05f, 0.05f, sm.InactiveScreens );
             sm.TransitionPopupOn( second );
             h.Until( ( ) => S( second ).TransitionState == ScreenTransitionState.On );
             Assert.True( S( second ).IsOnTop );
@@ -114,15 +114,15 @@ namespace Microbial.Tests
         [InlineData( "open", true, true, true )]
         public void GatesKeepTheirSubtreeFromDrawUpdateAndInput( string gate, bool drawn, bool updated, bool heard )
         {
-            GameObject screen = RuleKit.Blank( h );
+            GameObject screen = TestKit.Blank( h );
             var gateObject = new GameObject( "Gate", gate == "parked" ? h.Screens.InactiveScreens : screen );
             if( gate == "hidden" ) gateObject.AddComponent( new RenderableComponent { Visible = false } );
             if( gate == "frozen" ) gateObject.AddComponent( new UpdateableComponent { IsActive = false } );
             if( gate == "deaf" ) gateObject.AddComponent( new InputHandlerComponent { IsActive = false } );
             var leaf = new GameObject( "Leaf", new GameObject( "Middle", gateObject ) );
-            TextComponent text = RuleKit.Text( leaf, "shown" );
-            TextComponent hiddenText = RuleKit.Text( leaf, "hidden", false );
-            var probe = new RuleProbe( leaf );
+            TextComponent text = TestKit.Text( leaf, "shown" );
+            TextComponent hiddenText = TestKit.Text( leaf, "hidden", false );
+            var probe = new UpdateProbe( leaf );
 
             h.Frames( 5 );
             List<FrameworkComponent> drawnList = h.Game.Locator.GetComponents( typeof( Renderable2dComponent ) );
@@ -137,7 +137,7 @@ namespace Microbial.Tests
         [InlineData( true, "Left Up Right Right Right Down Left Down Right Up Left Down", "0 0 1 2 2 2 1 4 4 1 0 3", 0.5f, 0.6f )]
         public void MenusMoveClickAndGoBack( bool grid, string keys, string expected, float lastX, float lastY )
         {
-            GameObject screen = RuleKit.Blank( h );
+            GameObject screen = TestKit.Blank( h );
             Menu menu = grid
                 ? new GridMenu( screen ) { RowSize = 3, RowCount = 2, Size = new Vector2( 0.6f, 0.4f ), Position = new Vector2( 0.5f ) }
                 : new ListMenu( screen ) { Position = new Vector2( 0.5f ) };
@@ -183,7 +183,7 @@ namespace Microbial.Tests
         [Fact]
         public void FloatItemStepsByTenthsAndStopsAtItsLimits( )
         {
-            GameObject screen = RuleKit.Blank( h );
+            GameObject screen = TestKit.Blank( h );
             var menu = new ListMenu( screen );
             new SimpleMenuItem( menu, "Other" );
             var item = new SimpleFloatMenuItem( menu, "Vol: " );
@@ -214,7 +214,7 @@ namespace Microbial.Tests
         [InlineData( TextHorizontalAlignment.Right, 0.5f )]
         public void ButtonTextLaysPiecesEdgeToEdge( TextHorizontalAlignment alignment, float glyphScale )
         {
-            GameObject screen = RuleKit.Blank( h );
+            GameObject screen = TestKit.Blank( h );
             var text = new ButtonText( screen ) { HorizontalAlignment = alignment, ButtonFontRelativeSize = glyphScale, TextSize = 0.05f, Position = new Vector2( 0.5f, 0.6f ) };
             text.SetText( "Old {A}" );
             text.SetText( "Press {A} or {B} then {Q}" );

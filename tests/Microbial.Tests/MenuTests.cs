@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Microbial.Tests
 {
-    /// <summary>Jobs 2-5 and 11: the title, its menus and popups, the level select, progress read at the title.</summary>
-    public class JobMenuTests
+    /// <summary>The title, its menus and popups, the level select, progress read at the title.</summary>
+    public class MenuTests
     {
         private static int LocksShown( GameHarness harness ) =>
             harness.Game.Locator.GetComponents( typeof( SpriteComponent ) ).Cast<SpriteComponent>( )

@@ -9,12 +9,12 @@ using Xunit;
 
 namespace Microbial.Tests
 {
-    /// <summary>Jobs 6-10 and 12: playing levels, their rules, restart and pause, the story, victory, music.</summary>
-    public class JobPlayTests
+    /// <summary>Playing levels, their rules, restart and pause, the story, victory, music.</summary>
+    public class PlayTests
     {
         private static GameObject Cell( GameHarness harness ) => harness.Parts( "PlayerCell" ).Single( );
 
-        private static float CellX( GameHarness harness ) => RuleKit.Body( Cell( harness ) ).Position.X;
+        private static float CellX( GameHarness harness ) => TestKit.Body( Cell( harness ) ).Position.X;
 
         private static Material CellMaterial( GameHarness harness ) => Cell( harness ).Find<ModelComponent>( ).Material;
 
@@ -34,7 +34,7 @@ namespace Microbial.Tests
         {
             using( var harness = new GameHarness( ) )
             {
-                GameplayScreen level = harness.StartLevel( 2, "job-receptor.xml" );
+                GameplayScreen level = harness.StartLevel( 2, "cell-and-receptor.xml" );
                 Assert.Contains( "Level 2: Red Proteins Dissolve Things", harness.Shown );
                 Assert.Contains( "WASD: Move", harness.Shown );
 
@@ -53,7 +53,7 @@ namespace Microbial.Tests
         {
             using( var harness = new GameHarness( ) )
             {
-                harness.StartLevel( 2, "job-rules.xml" );
+                harness.StartLevel( 2, "proteins-wall-polyp.xml" );
                 harness.HoldUntil( Keys.D, ( ) => harness.State.RedProteins == 1 );
                 harness.Frames( 1 );
                 Assert.Same( Named( harness, "PlayerCellRed" ), CellMaterial( harness ) );
@@ -75,7 +75,7 @@ namespace Microbial.Tests
         {
             using( var harness = new GameHarness( ) )
             {
-                GameplayScreen level = harness.StartLevel( 2, "job-virus.xml" );
+                GameplayScreen level = harness.StartLevel( 2, "cell-and-virus.xml" );
                 harness.Until( ( ) => harness.Parts( "PlayerCell" ).Count == 0, 300 );
                 Assert.Equal( 4, harness.Parts( "SeekerVirus" ).Count );
 
@@ -92,7 +92,7 @@ namespace Microbial.Tests
         {
             using( var harness = new GameHarness( ) )
             {
-                GameplayScreen level = harness.StartLevel( 2, "job-receptor.xml" );
+                GameplayScreen level = harness.StartLevel( 2, "cell-and-receptor.xml" );
                 harness.Hold( Keys.Right, 15 );
                 Assert.True( CellX( harness ) > 0.1f );
                 harness.Press( Keys.Back, 0 );
@@ -143,7 +143,7 @@ namespace Microbial.Tests
         {
             using( var harness = new GameHarness( ) )
             {
-                harness.StartLevel( 40, "job-receptor.xml" );
+                harness.StartLevel( 40, "cell-and-receptor.xml" );
                 harness.HoldUntil( Keys.Right, ( ) => harness.State.ReceptorDocked );
                 harness.Until( ( ) => harness.TopPopup is VictoryPopup &&
                     harness.TopPopup.Find<GameScreenComponent>( ).TransitionState == ScreenTransitionState.On, 200 );
@@ -162,15 +162,15 @@ namespace Microbial.Tests
             using( var harness = new GameHarness( ) )
             {
                 MediaPlayerComponent music = harness.Game.RootGameObject.Find<MediaPlayerComponent>( );
-                harness.StartLevel( 27, "job-receptor.xml" );
+                harness.StartLevel( 27, "cell-and-receptor.xml" );
                 Vector4 ambient = harness.Game.RenderManager.Lights.Ambient.Color;
                 Assert.Same( music.WaterLoop, MediaPlayer.Queue.ActiveSong );
 
-                harness.StartLevel( 28, "job-receptor.xml" );
+                harness.StartLevel( 28, "cell-and-receptor.xml" );
                 Assert.Same( music.MusicLoop1, MediaPlayer.Queue.ActiveSong );
                 Assert.Equal( new Vector4( 1.1f, 1.1f, 1.1f, 1f ), harness.Game.RenderManager.Lights.Ambient.Color );
 
-                harness.StartLevel( 40, "job-receptor.xml" );
+                harness.StartLevel( 40, "cell-and-receptor.xml" );
                 Assert.Same( music.MusicLoop2, MediaPlayer.Queue.ActiveSong );
                 Assert.Equal( ambient, harness.Game.RenderManager.Lights.Ambient.Color );
             }

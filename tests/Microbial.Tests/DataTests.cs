@@ -9,7 +9,7 @@ using Xunit;
 namespace Microbial.Tests
 {
     /// <summary>Data files and saved progress; no game needed.</summary>
-    public class RuleDataTests
+    public class DataTests
     {
         [Theory]
         [InlineData( "Polyp.WO.3", "Polyp", true, true )]
@@ -30,7 +30,7 @@ namespace Microbial.Tests
         [Fact]
         public void LightSettingsChangeOnlyWhatTheFileHolds( )
         {
-            string path = Path.Combine( RuleKit.TempDir( ), "Lighting.xml" );
+            string path = Path.Combine( TestKit.TempDir( ), "Lighting.xml" );
             File.WriteAllText( path, "<Lighting><Ambient><Color> 0.1, 0.25 ,0.5,1 </Color></Ambient>" +
                 "<Directional0><Direction>0,-1.5,0</Direction></Directional0><Point1><Radius>7.5</Radius></Point1><Point2><Radius>1</Radius></Point2></Lighting>" );
             var lights = new LightingParameters { Ambient = new AmbientLightComponent( ), Directional = new DirectionalLightComponent( ) };
@@ -61,7 +61,7 @@ namespace Microbial.Tests
         private static void WithHome( Action<string> test )
         {
             string home = Environment.GetEnvironmentVariable( "HOME" );
-            string temp = RuleKit.TempDir( );
+            string temp = TestKit.TempDir( );
             Environment.SetEnvironmentVariable( "HOME", temp );
             try
             {
@@ -116,7 +116,7 @@ namespace Microbial.Tests
         public void LevelsAreOrderedByFileName( )
         {
             string cwd = Directory.GetCurrentDirectory( );
-            string temp = RuleKit.TempDir( );
+            string temp = TestKit.TempDir( );
             int[] numbers = { 7, 12, 1, 30, 3, 22, 9, 15, 2, 40, 18, 5 };
             Directory.CreateDirectory( Path.Combine( temp, "Content", "Levels" ) );
             foreach( int n in numbers )

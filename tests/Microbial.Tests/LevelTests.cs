@@ -10,11 +10,11 @@ using Xunit;
 namespace Microbial.Tests
 {
     /// <summary>Level loading and the rules of the level parts, in a running level.</summary>
-    public class RuleLevelTests : IClassFixture<RuleGame>
+    public class LevelTests : IClassFixture<SharedGame>
     {
         private readonly GameHarness h;
 
-        public RuleLevelTests( RuleGame game )
+        public LevelTests( SharedGame game )
         {
             h = game.H;
         }
@@ -29,16 +29,16 @@ namespace Microbial.Tests
         [Fact]
         public void SceneLoaderPlacesKnownPartsAndSkipsOthers( )
         {
-            GameObject scene = RuleKit.Level( h, "rule-scene.xml" );
+            GameObject scene = TestKit.Level( h, "parts-with-flags.xml" );
             string[] parts = { "Banana", "Receptor", "SceneryMesh", "GrayWall" };
             Assert.Equal( parts.Skip( 1 ), scene.Children.Select( c => c.Name ).Where( parts.Contains ) );
 
             // Scale 2, a quarter turn about Y and a translation, written row by row.
-            Entity receptor = RuleKit.Body( h.Parts( "Receptor" )[0] );
+            Entity receptor = TestKit.Body( h.Parts( "Receptor" )[0] );
             Assert.Equal( 0, Vector3.Distance( new Vector3( -6, 0, 3 ), receptor.Position ), 4 );
             Quaternion turn = Quaternion.CreateFromAxisAngle( Vector3.UnitY, MathHelper.PiOver2 );
             Assert.Equal( 1, Math.Abs( Quaternion.Dot( turn, receptor.Orientation ) ), 3 );
-            Assert.Equal( -6, RuleKit.Body( h.Parts( "GrayWall" )[0] ).Position.Z, 4 );
+            Assert.Equal( -6, TestKit.Body( h.Parts( "GrayWall" )[0] ).Position.Z, 4 );
 
             // The mesh's two triangles make a wall across x = 5; the ball meets the second one.
             Sphere ball = Ball( scene.Parent.Find<PhysicsSpaceComponent>( ).Space, 1 );
@@ -51,11 +51,11 @@ namespace Microbial.Tests
         [Fact]
         public void PolypsLetBodiesThroughByTheirRules( )
         {
-            GameObject scene = RuleKit.Level( h, "rule-pass.xml" );
+            GameObject scene = TestKit.Level( h, "polyps-and-virus.xml" );
             Space space = scene.Parent.Find<PhysicsSpaceComponent>( ).Space;
             h.Frames( 2 );
-            Entity player = RuleKit.Body( h.Parts( "PlayerCell" )[0] );
-            Entity virus = RuleKit.Body( h.Parts( "SeekerVirus" )[0] );
+            Entity player = TestKit.Body( h.Parts( "PlayerCell" )[0] );
+            Entity virus = TestKit.Body( h.Parts( "SeekerVirus" )[0] );
             virus.AngularVelocity = Vector3.Zero;
             player.LinearVelocity = new Vector3( 6, 0, 0 );
             Sphere nearClosed = Ball( space, -5 ), nearOpen = Ball( space, 5 );
@@ -82,10 +82,10 @@ namespace Microbial.Tests
         [Fact]
         public void TumorColonySplitsOnceAPeriodAndSpeedsUp( )
         {
-            GameObject scene = RuleKit.Level( h, "rule-tumor.xml" );
+            GameObject scene = TestKit.Level( h, "three-tumors.xml" );
             GameStateComponent state = h.State;
             Func<int> tumors = ( ) => scene.Children.Count( c => c.Name == "TumorCell" );
-            var clock = new RuleProbe( new GameObject( "Clock", scene ) );
+            var clock = new UpdateProbe( new GameObject( "Clock", scene ) );
             state.TumorMultiplyPeriod = 1000;
             state.TumorMultiplyTimer = 0;
             h.Frames( 30 );
@@ -108,11 +108,11 @@ namespace Microbial.Tests
         }
 
         [Theory]
-        [InlineData( "rule-new-tumor.xml" )]
-        [InlineData( "rule-new-virus.xml" )]
+        [InlineData( "tumor-beside-cell.xml" )]
+        [InlineData( "virus-beside-cell.xml" )]
         public void APartMadeBesideTheCellKillsItBeforeItsFirstUpdate( string part )
         {
-            GameObject scene = RuleKit.Level( h, "job-receptor.xml" );
+            GameObject scene = TestKit.Level( h, "cell-and-receptor.xml" );
             // Made in the update pass, as a split tumor is, the part meets the cell in that frame's step.
             var maker = new GameObject( "Maker", scene );
             maker.AddComponent( new UpdateableComponent( t =>

@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Microbial.Tests
 {
-    /// <summary>Job 13: the DebugSettings switches a developer sets before building.</summary>
-    public class JobDebugTests
+    /// <summary>The DebugSettings switches a developer sets before building.</summary>
+    public class DebugSettingsTests
     {
         [Fact]
         public void DebugSwitchesDoWhatTheirReadersSay( )

@@ -6,8 +6,8 @@ using TalneTix.GameFramework;
 
 namespace Microbial.Tests
 {
-    /// <summary>One game shared by the rule tests of a class; each test starts from its own blank screen.</summary>
-    public sealed class RuleGame : IDisposable
+    /// <summary>One game shared by the tests of a class; each test starts from its own blank screen.</summary>
+    public sealed class SharedGame : IDisposable
     {
         public GameHarness H = new GameHarness( );
 
@@ -18,19 +18,19 @@ namespace Microbial.Tests
     }
 
     /// <summary>Counts the updates and input calls its object's subtree gets.</summary>
-    public class RuleProbe
+    public class UpdateProbe
     {
         public int Updates, Inputs;
         public float Seconds;
 
-        public RuleProbe( GameObject owner )
+        public UpdateProbe( GameObject owner )
         {
             owner.AddComponent( new UpdateableComponent( t => { Updates++; Seconds += (float)t.ElapsedGameTime.TotalSeconds; } ) );
             owner.AddComponent( new InputHandlerComponent( c => Inputs++ ) );
         }
     }
 
-    public static class RuleKit
+    public static class TestKit
     {
         public static GameObject NewScreen( GameHarness h, string name, float on, float off, GameObject parent = null )
         {
@@ -48,7 +48,7 @@ namespace Microbial.Tests
                 h.Screens.TransitionPopupOff( popup );
             }
 
-            GameObject screen = NewScreen( h, "RuleBlank", 0.05f, 0.05f );
+            GameObject screen = NewScreen( h, "Blank", 0.05f, 0.05f );
             h.Screens.TransitionTo( screen );
             h.Until( ( ) => h.Screens.Screens.Children.Count == 1 && h.Screens.Popups.Children.Count == 0 &&
                 screen.Find<GameScreenComponent>( ).TransitionState == ScreenTransitionState.On );
@@ -66,7 +66,7 @@ namespace Microbial.Tests
         /// <summary>Starts level 2 from a test level file and returns its 3D scene root.</summary>
         public static GameObject Level( GameHarness h, string file )
         {
-            RuleKit.Blank( h );
+            TestKit.Blank( h );
             h.StartLevel( 2, file );
             return h.Scene;
         }
@@ -78,7 +78,7 @@ namespace Microbial.Tests
 
         public static string TempDir( )
         {
-            string path = Path.Combine( Path.GetTempPath( ), "microbial-rule-" + Guid.NewGuid( ).ToString( "N" ) );
+            string path = Path.Combine( Path.GetTempPath( ), "microbial-test-" + Guid.NewGuid( ).ToString( "N" ) );
             Directory.CreateDirectory( path );
             return path;
         }
